@@ -65,6 +65,8 @@ public class GameHost
         spawner.nameText = Make(prefabs, "Name").AddComponent<TextMesh>();
         skinSelector = manager.AddComponent<SkinSelector>();
         gameControl = manager.AddComponent<GameControl>();
+        // The Inspector holds the serialized array empty until the first refresh fills it.
+        gameControl.playerGroup = new PlayerEntities[0];
 
         var canvas = UI(scene, "Canvas", 0, 0, 1280, 720);
         canvas.AddComponent<Canvas>();
@@ -272,15 +274,7 @@ public class GameHost
                 + $"speed {player.GetCurrentSpeed():F1}, energy {GameControl.GetPlayerEnergy():F1}, score {player.score}, kills {player.kills}, label '{player.nameText.text}'");
         else text.AppendLine($"player: none (energy {GameControl.GetPlayerEnergy():F1})");
         text.AppendLine($"players: {gameControl.PlayerList().Length}, pieces and splashes: {GameObject.Find("PIECES").transform.childCount}");
-        try
-        {
-            text.AppendLine("top 5: " + string.Join("; ", gameControl.GetTop5().Select((entry, i) => $"{i + 1}. {entry.name} {entry.score} {entry.color}")));
-        }
-        catch (Exception e) when (e is NullReferenceException || e is IndexOutOfRangeException)
-        {
-            // GetTop5 needs a sorted board with live players after each empty slot.
-            text.AppendLine("top 5: not ready");
-        }
+        text.AppendLine("top 5: " + string.Join("; ", gameControl.GetTop5().Select((entry, i) => $"{i + 1}. {entry.name} {entry.score} {entry.color}")));
         if (uiControl.gameoverPanel.activeSelf)
             text.AppendLine($"game over: killed by '{uiControl.killerText.text}' {uiControl.killerText.color}, kills {uiControl.killsText.text}, "
                 + $"score {uiControl.scoreText.text}, alive {uiControl.aliveTimeText.text} s");

@@ -63,10 +63,10 @@ public class GameControl : MonoBehaviour
     {
         List<GameControl.NameAndScore> list = new List<NameAndScore>();
 
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < playerGroup.Length && list.Count < 5; i++)
         {
-            // A null slot is filled from the next live entry after it, so the same player can be
-            // listed twice.
+            // A null slot is filled from the next live entry after it, and the list goes on after
+            // that entry, so no player is listed twice. Fewer live players give a shorter list.
             if (playerGroup[i] != null)
             {
                 list.Add(new NameAndScore(playerGroup[i].name, playerGroup[i].score, playerGroup[i].GetPikeColor()));
@@ -74,9 +74,11 @@ public class GameControl : MonoBehaviour
             else
             {
                 int current = i + 1;
-                while (playerGroup[current] == null) current++;
+                while (current < playerGroup.Length && playerGroup[current] == null) current++;
+                if (current == playerGroup.Length) break;
 
                 list.Add(new NameAndScore(playerGroup[current].name, playerGroup[current].score, playerGroup[current].GetPikeColor()));
+                i = current;
             }
         }
 

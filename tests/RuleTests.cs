@@ -99,14 +99,19 @@ public class RuleTests
     }
 
     [Fact]
-    public void Top5FillsADestroyedSlotFromTheNextLivePlayer()
+    public void Top5SkipsDestroyedSlotsListsNoOneTwiceAndHoldsFewerThanFive()
     {
+        Assert.Empty(Start().gameControl.GetTop5());
+
         var host = Start("wait 0.5");
         var group = host.gameControl.playerGroup;
         Object.Destroy(group[1].gameObject);
         Frame();
         var top = host.gameControl.GetTop5();
-        Assert.Equal(group[2].name, top[1].name);
-        Assert.Equal(group[2].name, top[2].name);
+        Assert.Equal(new[] { 0, 2, 3, 4, 5 }.Select(i => group[i].name), top.Select(t => t.name));
+
+        for (var i = 3; i < group.Length; i++) Object.Destroy(group[i].gameObject);
+        Frame();
+        Assert.Equal(new[] { group[0].name, group[2].name }, host.gameControl.GetTop5().Select(t => t.name));
     }
 }
