@@ -35,6 +35,7 @@ public class PlayerEntities : MonoBehaviour
     float currentSpeed;
     float currentEnergy;
     bool sloweffct = false;
+    IEnumerator slowEffectRoutine;
 
     public void Awake()
     {
@@ -114,10 +115,9 @@ public class PlayerEntities : MonoBehaviour
 
     public void DoSlowEffect()
     {
-        // Stops a fresh enumerator that was never started, so earlier slow effects keep running
-        // alongside the new one.
-        StopCoroutine(SlowEffect(0f));
-        StartCoroutine(SlowEffect(0.5f));
+        // Stops the slow effect still running, so the new one alone decides when it ends.
+        if (slowEffectRoutine != null) StopCoroutine(slowEffectRoutine);
+        StartCoroutine(slowEffectRoutine = SlowEffect(0.5f));
     }
 
     public void Rotate(Vector2 direction, float timeType)
@@ -166,13 +166,12 @@ public class PlayerEntities : MonoBehaviour
 
     public void RegenerateEnergy()
     {
-        // Energy is clamped to 12 here and in AddSprintEnergy, not to maxSprintEnergy.
-        currentEnergy = Mathf.Clamp(currentEnergy += Time.deltaTime, 0, 12);
+        currentEnergy = Mathf.Clamp(currentEnergy += Time.deltaTime, 0, maxSprintEnergy);
     }
 
     public void AddSprintEnergy(float amount)
     {
-        currentEnergy = Mathf.Clamp(currentEnergy += amount, 0, 12);
+        currentEnergy = Mathf.Clamp(currentEnergy += amount, 0, maxSprintEnergy);
     }
 
     public Color GetPikeColor()

@@ -62,22 +62,22 @@ public class RuleTests
     }
 
     [Fact]
-    public void EnergyIsClampedTo12AndSprintingIsBlockedWhileSlowed()
+    public void EnergyIsClampedToItsMaximumAndSprintingIsBlockedWhileSlowed()
     {
         Start("play Ann");
         var player = GameControl.player;
         player.AddSprintEnergy(20);
-        Assert.Equal(12f, player.GetCurrentEnergy());
+        Assert.Equal(player.maxSprintEnergy, player.GetCurrentEnergy());
 
         Frame();
         player.DoSlowEffect();
         player.Sprinting(Time.deltaTime);
-        Assert.Equal(12f, player.GetCurrentEnergy());
+        Assert.Equal(player.maxSprintEnergy, player.GetCurrentEnergy());
         Assert.Equal(4f, player.GetCurrentSpeed());
 
         for (var i = 0; i < 40; i++) Frame();
         player.Sprinting(Time.deltaTime);
-        Assert.True(player.GetCurrentEnergy() < 12f);
+        Assert.True(player.GetCurrentEnergy() < player.maxSprintEnergy);
         Assert.True(player.GetCurrentSpeed() > 4f);
     }
 
