@@ -113,6 +113,7 @@ public class AIControl : MonoBehaviour
                 if (targetObject.isSprint && playerEntities.CanSprint())
                 {
                     playerEntities.Sprinting(Time.smoothDeltaTime);
+                    return;
                 }
             }
             else if (IsTargetInRange(target, dynamicSearchRadius))
@@ -206,13 +207,14 @@ public class AIControl : MonoBehaviour
 
     private PlayerEntities GetClosestEnemy(List<PlayerEntities> enemiesInRange)
     {
-        // Returns null for an empty list. Null entries after the first are skipped.
+        // Returns null for an empty list. Null entries are skipped; a null first entry is replaced by
+        // the first live one.
         if (enemiesInRange.Count > 0)
         {
             PlayerEntities temp = enemiesInRange[0];
             for (int i = 1; i < enemiesInRange.Count; i++)
             {
-                if (enemiesInRange[i] && MISC.Distance(transform.position, temp.transform.position) > MISC.Distance(transform.position, enemiesInRange[i].transform.position) )
+                if (enemiesInRange[i] && (!temp || MISC.Distance(transform.position, temp.transform.position) > MISC.Distance(transform.position, enemiesInRange[i].transform.position)))
                 {
                     temp = enemiesInRange[i];
                 }
@@ -237,7 +239,7 @@ public class AIControl : MonoBehaviour
         {
             if (enemiesInRange[i] && enemiesInRange[i].GetPikeLenghtBonus() <= playerEntities.GetPikeLenghtBonus())
             {
-                return temp;
+                return enemiesInRange[i];
             }
 
         }
@@ -256,9 +258,9 @@ public class AIControl : MonoBehaviour
 
         for (int i = 1; i < enemiesInRange.Count; i++)
         {
-            if (temp && enemiesInRange[i].GetPikeLenghtBonus() > playerEntities.GetPikeLenghtBonus())
+            if (enemiesInRange[i] && enemiesInRange[i].GetPikeLenghtBonus() > playerEntities.GetPikeLenghtBonus())
             {
-                return temp;
+                return enemiesInRange[i];
             }
         }
 

@@ -125,7 +125,11 @@ public class JobTests
     [Fact]
     public void J5_DynamicJoystickSteersThePlayerWhichStaysInTheMap()
     {
-        var host = Start("play Ann", "press 400 300");
+        // No AIs, so none spears the player on its way to the map's edge.
+        var host = new GameHost();
+        host.spawner.maxPlayerInPool = 1;
+        host.Execute("play Ann");
+        host.Execute("press 400 300");
         var stick = host.dynamicJoystick;
         Assert.Equal(new Vector2(300, 200), stick.backGroundImage.rectTransform.anchoredPosition);
         Assert.Equal(0.2f, stick.backGroundImage.color.a);
@@ -171,7 +175,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J7_AIsComeWithSkinsAndNamesAndWanderInsideTheMap()
+    public void J7_AIsComeWithSkinsAndNamesWanderInsideTheMapAndChaseASprinter()
     {
         var host = Start();
         Frame();
@@ -192,6 +196,22 @@ public class JobTests
             Assert.NotEqual(start[i], ais[i].transform.position);
             Assert.Equal((Vector2)ais[i].transform.position, MapSetting.ClampPosition(ais[i].transform.position));
         }
+
+        // A bot that isn't hostile chases an equal lance, and sprints while its target sprints.
+        host.Execute("play Ann");
+        host.Execute("sprint down");
+        var bot = ais.First(ai => ai != null);
+        foreach (var ai in ais.Where(ai => ai != null)) ai.transform.position = new Vector3(18, 13);
+        bot.transform.position = new Vector3(-15, -10);
+        GameControl.player.transform.position = new Vector3(-15, -5);
+        GameControl.player.transform.rotation = Quaternion.identity;
+        var control = bot.GetComponent<AIControl>();
+        typeof(AIControl).GetField("isTiming", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(control, true);
+        control.timing = 5;
+        control.isHottile = false;
+        host.Execute("wait 0.5");
+        Assert.True(bot.isSprint);
+        Assert.Equal(8f, bot.GetCurrentSpeed());
     }
 
     [Fact]
@@ -227,9 +247,12 @@ public class JobTests
     [Fact]
     public void J9_PiecesStopInsideTheMapAndACollectedOneGivesEnergyAndScore()
     {
-        var host = Start("wait 1");
+        // No AIs, so no spearing adds pieces.
+        var host = new GameHost();
+        host.spawner.maxPlayerInPool = 1;
+        host.Execute("wait 1");
         var pieces = GameObject.Find("PIECES").transform;
-        Assert.InRange(pieces.childCount, host.spawner.maxPieceInPool - 3, host.spawner.maxPieceInPool);
+        Assert.Equal(host.spawner.maxPieceInPool, pieces.childCount);
         var piece = pieces.GetChild(0);
         Assert.Null(piece.GetComponent<Piece>());
         Assert.False(piece.GetComponent<CircleCollider2D>().isTrigger);
