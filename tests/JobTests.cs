@@ -18,6 +18,14 @@ public class JobTests
         return host;
     }
 
+    // No AIs, so no spearing changes what a test measures.
+    internal static GameHost WithoutAIs()
+    {
+        var host = new GameHost();
+        host.spawner.maxPlayerInPool = 1;
+        return host;
+    }
+
     internal static void Frame() => EngineHost.RunFrame(GameHost.FrameLength);
 
     internal static PlayerEntities[] AIs(GameHost host) => host.gameControl.PlayerList().Where(p => p.GetComponent<AIControl>()).ToArray();
@@ -125,9 +133,7 @@ public class JobTests
     [Fact]
     public void J5_DynamicJoystickSteersThePlayerWhichStaysInTheMap()
     {
-        // No AIs, so none spears the player on its way to the map's edge.
-        var host = new GameHost();
-        host.spawner.maxPlayerInPool = 1;
+        var host = WithoutAIs();
         host.Execute("play Ann");
         host.Execute("press 400 300");
         var stick = host.dynamicJoystick;
@@ -154,8 +160,7 @@ public class JobTests
     public void J6_SprintSpendsEnergyAndStopsWhenReleasedOrEmpty()
     {
         // No AIs and no pieces: nothing else gives the player energy.
-        var host = new GameHost();
-        host.spawner.maxPlayerInPool = 1;
+        var host = WithoutAIs();
         host.spawner.initPieceCount = 0;
         host.Execute("play Ann");
         host.Execute("sprint down");
@@ -247,9 +252,7 @@ public class JobTests
     [Fact]
     public void J9_PiecesStopInsideTheMapAndACollectedOneGivesEnergyAndScore()
     {
-        // No AIs, so no spearing adds pieces.
-        var host = new GameHost();
-        host.spawner.maxPlayerInPool = 1;
+        var host = WithoutAIs();
         host.Execute("wait 1");
         var pieces = GameObject.Find("PIECES").transform;
         Assert.Equal(host.spawner.maxPieceInPool, pieces.childCount);

@@ -108,13 +108,7 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>()
         {
             var found = new List<T>();
-            void Walk(Transform t)
-            {
-                if (!t.owner.activeInHierarchy) return;
-                found.AddRange(t.owner.components.OfType<T>());
-                foreach (var child in t.children) Walk(child);
-            }
-            Walk(transform);
+            if (owner.activeInHierarchy) EngineHost.Collect(transform, found, false);
             return found.ToArray();
         }
     }
