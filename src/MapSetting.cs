@@ -47,16 +47,14 @@ public class MapSetting : MonoBehaviour
 
     public static Vector2 GetRandomPosition()
     {
-        return new Vector2(Random.Range(bottomLeft.x, -bottomLeft.x), Random.Range(bottomLeft.y, -bottomLeft.y)); ;
+        return new Vector2(Random.Range(bottomLeft.x, -bottomLeft.x), Random.Range(bottomLeft.y, -bottomLeft.y));
     }
 
     public static Vector2 GetRandomPosition(Vector2 position, float maxRadius)
     {
         // This picks a random point in a square around the position, then clamps it, so points
         // near the edge land on the border.
-        Vector2 target = ClampPosition(new Vector2(Random.Range(position.x - maxRadius, position.x + maxRadius),
-                                              Random.Range(position.y - maxRadius, position.y + maxRadius)));
-
-        return target;
+        return ClampPosition(new Vector2(Random.Range(position.x - maxRadius, position.x + maxRadius),
+                                         Random.Range(position.y - maxRadius, position.y + maxRadius)));
     }
 }

@@ -106,8 +106,7 @@ public class PlayerControl : MonoBehaviour
         try
         {
             FollowPlayer.instance.ShakeIt(0.17f, 0.5f);
-            var foundUIController = FindObjectOfType<UIControl>();
-            foundUIController.OnGameover(killer, killerColor);
+            FindObjectOfType<UIControl>().OnGameover(killer, killerColor);
         }
         catch (System.Exception e)
         {

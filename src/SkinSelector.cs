@@ -47,8 +47,7 @@ public class SkinSelector : MonoBehaviour
     public Skin GetRandomSkin()
     {
         var rd = Random.Range(0, skin.Length);
-        var tempSkin = new Skin(skin[rd], pikeColors[rd]);
-        return tempSkin;
+        return new Skin(skin[rd], pikeColors[rd]);
     }
 
     public Color GetRandomColor()
