@@ -264,7 +264,7 @@ public class GameHost
         var text = new StringBuilder();
         var image = progressBar.loadingBar.GetComponent<Image>();
         text.AppendLine($"loading: {progressBar.textPercent.GetComponent<Text>().text} (bar {image.fillAmount:F2}, animation '{loadingAnimator.state}')");
-        var skin = skinSelector.GetSelectedColor();
+        var skin = skinSelector.GetSelectedSkin();
         text.AppendLine($"skin: {skinSelector.currentIndex} {skin._skin.name} {skin._color}, selector at {skinSelector.selector.rectTransform.anchoredPosition}, "
             + $"colour buttons {(skinSelector.colorButtonGroup.activeSelf ? "shown" : "hidden")}, marvel buttons {(skinSelector.marvelButtonGroup.activeSelf ? "shown" : "hidden")}");
         text.AppendLine($"control: {(UIControl.isStaticControl ? "fixed joystick" : "dynamic joystick")}");

@@ -170,7 +170,7 @@ public class AIControl : MonoBehaviour
 
     private bool IsTargetInRange(Vector3 target, float range)
     {
-        return MISC.Distance(target, transform.position) < range * range;
+        return MISC.SqrDistance(target, transform.position) < range * range;
     }
 
     private void FightBack()
@@ -214,7 +214,7 @@ public class AIControl : MonoBehaviour
             PlayerEntities temp = enemiesInRange[0];
             for (int i = 1; i < enemiesInRange.Count; i++)
             {
-                if (enemiesInRange[i] && (!temp || MISC.Distance(transform.position, temp.transform.position) > MISC.Distance(transform.position, enemiesInRange[i].transform.position)))
+                if (enemiesInRange[i] && (!temp || MISC.SqrDistance(transform.position, temp.transform.position) > MISC.SqrDistance(transform.position, enemiesInRange[i].transform.position)))
                 {
                     temp = enemiesInRange[i];
                 }

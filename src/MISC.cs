@@ -9,7 +9,7 @@ public class MISC
     /// Returns the squared distance, so compare it against a squared radius, for example 3 units
     /// against 9.
     /// </summary>
-    public static float Distance(Vector3 position1, Vector3 position2)
+    public static float SqrDistance(Vector3 position1, Vector3 position2)
     {
         return (position2 - position1).sqrMagnitude;
     }
@@ -71,20 +71,20 @@ public class MISC
     private static void Heapify(PlayerEntities[] arr, int offset, int heapSize)
     {
         // Children of index i sit at 2i+1 and 2i+2; for offset 0 these are 1 and 2.
-        var leaf = 2 * (offset + 1) - 1;
-        var rightleaf = 2 * (offset + 1);
+        var leftLeaf = 2 * (offset + 1) - 1;
+        var rightLeaf = 2 * (offset + 1);
         var largestLeaf = 0;
-        if (leaf <= heapSize && arr[leaf].score > arr[offset].score)
+        if (leftLeaf <= heapSize && arr[leftLeaf].score > arr[offset].score)
         {
-            largestLeaf = leaf;
+            largestLeaf = leftLeaf;
         }
         else
         {
             largestLeaf = offset;
         }
 
-        if (rightleaf <= heapSize && arr[rightleaf].score > arr[largestLeaf].score)
-            largestLeaf = rightleaf;
+        if (rightLeaf <= heapSize && arr[rightLeaf].score > arr[largestLeaf].score)
+            largestLeaf = rightLeaf;
 
         if (largestLeaf != offset)
         {

@@ -249,7 +249,7 @@ public class SkinSelector : MonoBehaviour
         pikeImage.color = handleImage.color = pikeColors[currentIndex];
     }
 
-    public Skin GetSelectedColor()
+    public Skin GetSelectedSkin()
     {
         return new Skin(skin[currentIndex], pikeColors[currentIndex]);
     }

@@ -130,7 +130,7 @@ public class Spawner : MonoBehaviour
         var player = Instantiate(PlayerObject, MapSetting.GetRandomPosition(), Quaternion.Euler(0, 0, Random.Range(0, 359)));
         player.transform.parent = pool.transform;
 
-        var skin = skinSelector.GetSelectedColor();
+        var skin = skinSelector.GetSelectedSkin();
         player.SetAppearent(skin._skin, skin._color);
         var text = Instantiate(nameText, player.transform.position, Quaternion.identity);
         player.name = text.text = name;
