@@ -8,7 +8,7 @@ using Xunit;
 // The game keeps static state, so its tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>One test a job of ../shared/JOBS.md, each through the example's scene and commands.</summary>
+/// <summary>One test a job of the game, each through the example's scene and commands.</summary>
 public class JobTests
 {
     internal static GameHost Start(params string[] commands)
@@ -41,7 +41,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J1_LoadingBarFillsToFullThenPlaysItsState()
+    public void LoadingBarFillsToFullThenPlaysItsState()
     {
         var host = Start("wait 1");
         var percent = host.progressBar.textPercent.GetComponent<Text>();
@@ -56,7 +56,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J2_SkinButtonsMoveTheChoiceAndThePlayerWearsIt()
+    public void SkinButtonsMoveTheChoiceAndThePlayerWearsIt()
     {
         var host = Start("click ButtonColorRight", "click ButtonColorRight");
         var s = host.skinSelector;
@@ -89,7 +89,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J3_ControlToggleSwitchesTheJoystickThatSteers()
+    public void ControlToggleSwitchesTheJoystickThatSteers()
     {
         var host = Start("click SetStaticControl true");
         Assert.True(UIControl.isStaticControl);
@@ -111,7 +111,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J4_PlaySpawnsANamedPlayerAndASecondPlayReplacesIt()
+    public void PlaySpawnsANamedPlayerAndASecondPlayReplacesIt()
     {
         var host = Start("wait 0.1", "play Ann", "wait 0.1");
         var first = GameControl.player;
@@ -131,7 +131,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J5_DynamicJoystickSteersThePlayerWhichStaysInTheMap()
+    public void DynamicJoystickSteersThePlayerWhichStaysInTheMap()
     {
         var host = WithoutAIs();
         host.Execute("play Ann");
@@ -157,7 +157,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J6_SprintSpendsEnergyAndStopsWhenReleasedOrEmpty()
+    public void SprintSpendsEnergyAndStopsWhenReleasedOrEmpty()
     {
         // No AIs and no pieces: nothing else gives the player energy.
         var host = WithoutAIs();
@@ -180,7 +180,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J7_AIsComeWithSkinsAndNamesWanderInsideTheMapAndChaseASprinter()
+    public void AIsComeWithSkinsAndNamesWanderInsideTheMapAndChaseASprinter()
     {
         var host = Start();
         Frame();
@@ -220,7 +220,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J8_SpearingScattersPiecesAndRewardsAndSlowsTheKiller()
+    public void SpearingScattersPiecesAndRewardsAndSlowsTheKiller()
     {
         var host = Start("wait 0.5", "play Ann");
         Frame();
@@ -250,7 +250,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J9_PiecesStopInsideTheMapAndACollectedOneGivesEnergyAndScore()
+    public void PiecesStopInsideTheMapAndACollectedOneGivesEnergyAndScore()
     {
         var host = WithoutAIs();
         host.Execute("wait 1");
@@ -278,7 +278,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J10_AnAIThatDiesIsReplacedThreeSecondsLaterWithALongerLance()
+    public void AnAIThatDiesIsReplacedThreeSecondsLaterWithALongerLance()
     {
         var host = Start("wait 0.1");
         var pool = Spawner.GetPoolGroup();
@@ -297,7 +297,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J11_BoardSortsByScoreAndGivesTheTop5AndThePlayersEnergy()
+    public void BoardSortsByScoreAndGivesTheTop5AndThePlayersEnergy()
     {
         var host = Start();
         Frame();
@@ -315,7 +315,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J12_MapDrawsItsBorderAndKeepsPointsInside()
+    public void MapDrawsItsBorderAndKeepsPointsInside()
     {
         var host = Start();
         var line = host.map.GetComponent<LineRenderer>();
@@ -336,7 +336,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J13_CameraFollowsThePlayerAndSettlesAfterAShake()
+    public void CameraFollowsThePlayerAndSettlesAfterAShake()
     {
         var host = Start("play Ann", "wait 0.5");
         var camera = host.followPlayer.transform;
@@ -354,7 +354,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J14_SpearedPlayerGetsTheGameOverScreenAndSlowMotion()
+    public void SpearedPlayerGetsTheGameOverScreenAndSlowMotion()
     {
         var host = Start("play Ann", "wait 1.5");
         var player = GameControl.player;
@@ -372,7 +372,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J15_LinkButtonOpensItsURL()
+    public void LinkButtonOpensItsURL()
     {
         var host = Start();
         var output = new StringWriter();
